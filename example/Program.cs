@@ -1,0 +1,60 @@
+using System;
+using System.Runtime.InteropServices;
+using com.sec.seltadex.lms.sdk.wrapper;
+
+namespace SeclmsExample
+{
+    /// <summary>
+    /// Loads the licence file named by the first argument through SeclmsWrapper and prints what it
+    /// holds, the result of the activation key check and the library's error stack.
+    /// </summary>
+    class Program
+    {
+        static int Main(string[] args)
+        {
+            if (args.Length < 1)
+            {
+                Console.Error.WriteLine("usage: SeclmsExample <licence file>");
+                return 2;
+            }
+
+            SeclmsWrapper.secLms_init();
+            var manager = new secLms_Manager();
+            SeclmsWrapper.secLms_Manager_init(ref manager);
+
+            Console.WriteLine("load: " + (secLms_ErrorCode)SeclmsWrapper.secLms_Manager_loadFromFile(ref manager, args[0]));
+            Console.WriteLine("licence key: " + SeclmsWrapper.secLms_Manager_getLicenseKey(ref manager, "(none)"));
+            Console.WriteLine("HW key: " + SeclmsWrapper.secLms_Manager_getHWKey(ref manager, "(none)"));
+            Console.WriteLine("package: " + SeclmsWrapper.secLms_Manager_package_getName(ref manager, "(none)")
+                + ", code " + SeclmsWrapper.secLms_Manager_package_getCode(ref manager, "(none)")
+                + ", from " + SeclmsWrapper.secLms_Manager_package_getStartDateTime(ref manager, "(none)")
+                + " to " + SeclmsWrapper.secLms_Manager_package_getEndDateTime(ref manager, "(none)"));
+
+            UInt32 count = 0;
+            SeclmsWrapper.secLms_Manager_package_getProductCount(ref manager, ref count);
+            for (int i = 0; i < count; i++)
+            {
+                String code = SeclmsWrapper.secLms_Manager_package_getProductCode(ref manager, i, "");
+                Console.WriteLine("product " + code + ": " + SeclmsWrapper.secLms_Manager_product_getName(ref manager, code, "(none)")
+                    + ", type " + SeclmsWrapper.secLms_Manager_product_getType(ref manager, code, "(none)")
+                    + ", max clients " + SeclmsWrapper.secLms_Manager_product_getMaxClients(ref manager, code, 0)
+                    + ", from " + SeclmsWrapper.secLms_Manager_product_getStartDateTime(ref manager, code, "(none)")
+                    + " to " + SeclmsWrapper.secLms_Manager_product_getEndDateTime(ref manager, code, "(none)"));
+            }
+
+            Console.WriteLine("verifyActKey: " + (secLms_ErrorCode)SeclmsWrapper.secLms_Manager_verifyActKey(ref manager));
+            PrintErrorStack();
+
+            SeclmsWrapper.secLms_Manager_clean(ref manager);
+            SeclmsWrapper.secLms_clean();
+            return 0;
+        }
+
+        static void PrintErrorStack()
+        {
+            IntPtr text = SeclmsWrapper.secLms_ErrorStack_dump();
+            Console.Write("error stack:\n" + Marshal.PtrToStringAnsi(text));
+            SeclmsWrapper.secLms_free(text);
+        }
+    }
+}
