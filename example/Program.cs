@@ -6,7 +6,8 @@ namespace SeclmsExample
 {
     /// <summary>
     /// Loads the licence file named by the first argument through SeclmsWrapper and prints what it
-    /// holds, the result of the activation key check and the library's error stack.
+    /// holds, the result of the activation key check and the library's error stack. With an LMS
+    /// URL as the second argument it also tries to activate the licence there.
     /// </summary>
     class Program
     {
@@ -14,7 +15,7 @@ namespace SeclmsExample
         {
             if (args.Length < 1)
             {
-                Console.Error.WriteLine("usage: SeclmsExample <licence file>");
+                Console.Error.WriteLine("usage: SeclmsExample <licence file> [LMS URL]");
                 return 2;
             }
 
@@ -44,6 +45,19 @@ namespace SeclmsExample
 
             Console.WriteLine("verifyActKey: " + (secLms_ErrorCode)SeclmsWrapper.secLms_Manager_verifyActKey(ref manager));
             PrintErrorStack();
+
+            if (args.Length > 1)
+            {
+                Console.WriteLine("LMS URL: " + (secLms_ErrorCode)SeclmsWrapper.secLms_Manager_setLmsUrl(ref manager, args[1]));
+                var siteInfo = new secLms_SiteInfo();
+                SeclmsWrapper.secLms_SiteInfo_init(ref siteInfo);
+                SeclmsWrapper.secLms_SiteInfo_set(ref siteInfo, "Example Lab", "Calibration", "1 Main Street", "555-0100", "lab@example.org", "");
+                Console.WriteLine("activate: " + (secLms_ErrorCode)SeclmsWrapper.secLms_Manager_activate(ref manager,
+                    SeclmsWrapper.secLms_Manager_getLicenseKey(ref manager, ""), SeclmsWrapper.secLms_Manager_getHWKey(ref manager, ""),
+                    ref siteInfo, secLms_ActivationMode.kSecLms_ActNew));
+                PrintErrorStack();
+                SeclmsWrapper.secLms_SiteInfo_clean(ref siteInfo);
+            }
 
             SeclmsWrapper.secLms_Manager_clean(ref manager);
             SeclmsWrapper.secLms_clean();

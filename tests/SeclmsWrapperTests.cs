@@ -164,5 +164,66 @@ namespace Seclms.Tests
             Assert.Equal("secLms_Manager_loadFromFile: 20\nsecLms_Manager_loadFromBuf: 22\nsecLms_Manager_verifyActKey: 3\n", DumpErrorStack());
             Assert.Equal("", DumpErrorStack());
         }
+
+        [Fact]
+        public void ActivationIsRefused()
+        {
+            var manager = Load(Licence);
+            var siteInfo = new secLms_SiteInfo();
+            SeclmsWrapper.secLms_SiteInfo_init(ref siteInfo);
+            SeclmsWrapper.secLms_SiteInfo_set(ref siteInfo, "Lab", "", "", "", "", "");
+            var mode = secLms_ActivationMode.kSecLms_ActNew;
+
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_HttpInit, SeclmsWrapper.secLms_Manager_activate(ref manager, "LK-1", "HW-1", ref siteInfo, mode));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_InvalidParameter, SeclmsWrapper.secLms_Manager_setLmsUrl(ref manager, ""));
+            Assert.Equal(0, SeclmsWrapper.secLms_Manager_setLmsUrl(ref manager, "http://localhost:8080/"));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_InvalidParameter, SeclmsWrapper.secLms_Manager_activate(ref manager, "LK-1", "", ref siteInfo, mode));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_InvalidParameter, SeclmsWrapper.secLms_Manager_activateBulk(ref manager, "LK-1", "HW-1", ref siteInfo, mode, 0));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_NotExistLicenseIssueRecord, SeclmsWrapper.secLms_Manager_activate(ref manager, "LK-1", "HW-1", ref siteInfo, mode));
+            Assert.EndsWith("secLms_Manager_activate: 12000\n", DumpErrorStack());
+
+            SeclmsWrapper.secLms_SiteInfo_clean(ref siteInfo);
+            SeclmsWrapper.secLms_Manager_clean(ref manager);
+        }
+
+        [Fact]
+        public void ActKeyIsSavedToAFile()
+        {
+            string path = Path.GetTempFileName();
+            var manager = Load(Licence);
+            Assert.Equal(IntPtr.Zero, SeclmsWrapper.secLms_Manager_getActKey(ref manager));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_NotExistActivation, SeclmsWrapper.secLms_Manager_saveActKey(ref manager, path));
+            SeclmsWrapper.secLms_Manager_clean(ref manager);
+
+            manager = Load(Licence + "actKey=AK-1\n");
+            Assert.Equal("AK-1", Marshal.PtrToStringAnsi(SeclmsWrapper.secLms_Manager_getActKey(ref manager)));
+            Assert.Equal(0, SeclmsWrapper.secLms_Manager_saveActKey(ref manager, path));
+            Assert.Equal("AK-1", File.ReadAllText(path));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_FileOpen, SeclmsWrapper.secLms_Manager_saveActKey(ref manager, "/nonexistent/act.key"));
+            Assert.Equal(IntPtr.Zero, SeclmsWrapper.secLms_Manager_generateDeActKey(ref manager));
+
+            SeclmsWrapper.secLms_Manager_clean(ref manager);
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void DeactivateAndCheckUpdateNeedAnActKey()
+        {
+            var manager = Load(Licence);
+            SeclmsWrapper.secLms_Manager_setLmsUrl(ref manager, "http://localhost:8080/");
+            IntPtr version = IntPtr.Zero, url = IntPtr.Zero, size = IntPtr.Zero;
+
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_NotExistActivation, SeclmsWrapper.secLms_Manager_deactivate(ref manager));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_NotExistActivation, SeclmsWrapper.secLms_Manager_checkUpdate(ref manager, "DC", "linux", "1.0", ref version, ref url, ref size));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_NotExistLicenseIssueRecord, SeclmsWrapper.secLms_Manager_checkUpdate_noneActKey(ref manager, "DC", "linux", "1.0", ref version, ref url, ref size));
+
+            string activated = Licence + "actKey=AK-1\n";
+            SeclmsWrapper.secLms_Manager_loadFromBuf(ref manager, activated, (uint)activated.Length);
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_NotExistLicenseIssueRecord, SeclmsWrapper.secLms_Manager_deactivate(ref manager));
+            Assert.Equal((int)secLms_ErrorCode.kSecLms_Error_NotExistLicenseIssueRecord, SeclmsWrapper.secLms_Manager_checkUpdate(ref manager, "DC", "linux", "1.0", ref version, ref url, ref size));
+            Assert.Equal(IntPtr.Zero, version);
+
+            SeclmsWrapper.secLms_Manager_clean(ref manager);
+        }
     }
 }

@@ -64,6 +64,11 @@ static State *state(secLms_Manager *manager, const char *function)
 	return NULL;
 }
 
+static int blank(const char *text)
+{
+	return !text || !*text;
+}
+
 static char *copy(const char *text)
 {
 	return text ? strdup(text) : NULL;
@@ -383,6 +388,142 @@ int secLms_Manager_getProductCodes(secLms_Manager *manager, secLms_PtrArray *arr
 	for (; arr->size < s->codeCount; arr->size++)
 		arr->items[arr->size] = strdup(s->codes[arr->size]);
 	return 0;
+}
+
+static int storeUrl(State *s, char **slot, const char *url, const char *function)
+{
+	if (!s)
+		return kSecLms_Error_NullPointer;
+	if (blank(url))
+		return fail(function, kSecLms_Error_InvalidParameter);
+	free(*slot);
+	*slot = strdup(url);
+	return 0;
+}
+
+int secLms_Manager_setLmsUrl(secLms_Manager *manager, const char *url)
+{
+	State *s = state(manager, __func__);
+	return storeUrl(s, s ? &s->lmsUrl : NULL, url, __func__);
+}
+
+int secLms_Manager_setProxyUrl(secLms_Manager *manager, const char *proxyUrl)
+{
+	State *s = state(manager, __func__);
+	return storeUrl(s, s ? &s->proxyUrl : NULL, proxyUrl, __func__);
+}
+
+void secLms_Manager_setTimeout(secLms_Manager *manager, int sec)
+{
+	State *s = state(manager, __func__);
+	if (s)
+		s->timeout = sec;
+}
+
+void secLms_Manager_setConnectionTimeout(secLms_Manager *manager, int sec)
+{
+	State *s = state(manager, __func__);
+	if (s)
+		s->connectionTimeout = sec;
+}
+
+/*
+ * Every server call ends here. There is no network: the stand-in answers as a licence server
+ * that has issued no licence. Out parameters are left as they were.
+ */
+static int refuse(secLms_Manager *manager, const char *function, int invalidParameter, int needsActKey)
+{
+	State *s = state(manager, function);
+	if (!s)
+		return kSecLms_Error_NullPointer;
+	if (invalidParameter)
+		return fail(function, kSecLms_Error_InvalidParameter);
+	if (!s->lmsUrl)
+		return fail(function, kSecLms_Error_HttpInit);
+	if (needsActKey && !find(s, "actKey"))
+		return fail(function, kSecLms_Error_NotExistActivation);
+	return fail(function, kSecLms_Error_NotExistLicenseIssueRecord);
+}
+
+int secLms_Manager_activate(secLms_Manager *manager, const char *license, const char *hwKey, secLms_SiteInfo *siteInfo, int mode)
+{
+	return refuse(manager, __func__, blank(license) || blank(hwKey), 0);
+}
+
+int secLms_Manager_activateBulk(secLms_Manager *manager, const char *license, const char *hwKey, secLms_SiteInfo *siteInfo, int mode, int actCount)
+{
+	return refuse(manager, __func__, blank(license) || blank(hwKey) || actCount < 1, 0);
+}
+
+int secLms_Manager_reactivate(secLms_Manager *manager, const char *license, const char *hwKey)
+{
+	return refuse(manager, __func__, blank(license) || blank(hwKey), 0);
+}
+
+int secLms_Manager_deactivate(secLms_Manager *manager)
+{
+	return refuse(manager, __func__, 0, 1);
+}
+
+int secLms_Manager_checkUpdate(secLms_Manager *manager, const char *productId, const char *platform, const char *localVersion, char **serverVersion, char **downUrl, char **fileSize)
+{
+	return refuse(manager, __func__, blank(productId), 1);
+}
+
+int secLms_Manager_checkUpdate_noneActKey(secLms_Manager *manager, const char *productId, const char *platform, const char *localVersion, char **serverVersion, char **downUrl, char **fileSize)
+{
+	return refuse(manager, __func__, blank(productId), 0);
+}
+
+int secLms_Manager_report(secLms_Manager *manager, const char *productId, const char *productVersion, const char *msg)
+{
+	return refuse(manager, __func__, blank(productId), 0);
+}
+
+int secLms_Manager_serverTime(secLms_Manager *manager, char **time)
+{
+	return refuse(manager, __func__, 0, 0);
+}
+
+int secLms_Manager_getSiteInfo(secLms_Manager *manager, const char *license, secLms_SiteInfo *siteInfo)
+{
+	return refuse(manager, __func__, blank(license), 0);
+}
+
+int secLms_Manager_getActCount(secLms_Manager *manager, const char *license, void **amount, void **remaining)
+{
+	return refuse(manager, __func__, blank(license), 0);
+}
+
+const char *secLms_Manager_getActKey(secLms_Manager *manager)
+{
+	State *s = state(manager, __func__);
+	return give(s, find(s, "actKey"), NULL);
+}
+
+int secLms_Manager_saveActKey(secLms_Manager *manager, const char *fileName)
+{
+	State *s = state(manager, __func__);
+	if (!s)
+		return kSecLms_Error_NullPointer;
+	const char *actKey = find(s, "actKey");
+	if (!actKey)
+		return fail(__func__, kSecLms_Error_NotExistActivation);
+	FILE *file = fileName ? fopen(fileName, "w") : NULL;
+	if (!file)
+		return fail(__func__, kSecLms_Error_FileOpen);
+	fputs(actKey, file);
+	fclose(file);
+	return 0;
+}
+
+/* no deactivation key is made without the maker's key */
+const char *secLms_Manager_generateDeActKey(secLms_Manager *manager)
+{
+	State *s = state(manager, __func__);
+	if (s)
+		fail(__func__, find(s, "actKey") ? kSecLms_Error_Load_Pubkey : kSecLms_Error_NotExistActivation);
+	return NULL;
 }
 
 int secLms_PtrArray_clean(secLms_PtrArray *arr)
