@@ -1,13 +1,15 @@
 using System;
 using System.Runtime.InteropServices;
 using com.sec.seltadex.lms.sdk.wrapper;
+using DetectorCalibration.LicenseManager;
 
 namespace SeclmsExample
 {
     /// <summary>
     /// Loads the licence file named by the first argument through SeclmsWrapper and prints what it
     /// holds, the result of the activation key check and the library's error stack. With an LMS
-    /// URL as the second argument it also tries to activate the licence there.
+    /// URL as the second argument it also tries to activate the licence there. Then it reads the
+    /// same licence through SLMClient.
     /// </summary>
     class Program
     {
@@ -60,6 +62,21 @@ namespace SeclmsExample
             }
 
             SeclmsWrapper.secLms_Manager_clean(ref manager);
+
+            var client = new slmClientManager();
+            SLMClient.secLms_Manager_init(ref client);
+            SLMClient.secLms_Manager_loadFromFile(ref client, args[0]);
+            Console.WriteLine("SLMClient package: " + SLMClient.secLms_Manager_package_getName(ref client, "(none)"));
+            int products = SLMClient.secLms_Manager_package_getProductCount(ref client);
+            for (int i = 0; i < products; i++)
+            {
+                string code = SLMClient.secLms_Manager_package_getProductCode(ref client, i, "");
+                Console.WriteLine("SLMClient product " + code + ": max clients " + SLMClient.secLms_Manager_product_getMaxClients(ref client, code, 0));
+            }
+            Console.WriteLine("SLMClient verifyActKey: " + (secLms_ErrorCode)SLMClient.secLms_Manager_verifyActKey(ref client));
+            SLMClient.secLms_Manager_clean(ref client);
+            PrintErrorStack();
+
             SeclmsWrapper.secLms_clean();
             return 0;
         }

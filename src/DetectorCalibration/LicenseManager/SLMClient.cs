@@ -179,7 +179,12 @@ namespace DetectorCalibration.LicenseManager
 
         // secLms_Manager_product_getMaxClients
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int secLms_Manager_product_getMaxClients(ref slmClientManager manager, int index, int default_value);
+        public static extern int secLms_Manager_product_getMaxClients(ref slmClientManager manager, byte[] productCode, int default_value);
+
+        public static int secLms_Manager_product_getMaxClients(ref slmClientManager manager, string productCode, int default_value)
+        {
+            return secLms_Manager_product_getMaxClients(ref manager, Encoding.Default.GetBytes(productCode), default_value);
+        }
 
         // secLms_Manager_product_getStartDate
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
