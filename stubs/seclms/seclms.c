@@ -371,9 +371,10 @@ int secLms_Manager_package_getProductCount(secLms_Manager *manager, unsigned int
 const char *secLms_Manager_package_getProductCode(secLms_Manager *manager, int index, const char *defaultValue)
 {
 	State *s = state(manager, __func__);
-	if (s && (index < 0 || (size_t)index >= s->codeCount))
+	int inRange = s && index >= 0 && (size_t)index < s->codeCount;
+	if (s && !inRange)
 		fail(__func__, kSecLms_Error_OutofIndex);
-	return give(s, s && index >= 0 && (size_t)index < s->codeCount ? s->codes[index] : NULL, defaultValue);
+	return give(s, inRange ? s->codes[index] : NULL, defaultValue);
 }
 
 int secLms_Manager_getProductCodes(secLms_Manager *manager, secLms_PtrArray *arr)
