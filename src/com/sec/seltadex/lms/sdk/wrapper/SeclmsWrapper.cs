@@ -148,63 +148,63 @@ namespace com.sec.seltadex.lms.sdk.wrapper
         /// value are each encoded with Encoding.Default, and the returned pointer is copied into a
         /// managed string. Neither String argument may be null.
         /// </summary>
-        public static String secLms_Manager_product_getName(ref secLms_Manager manager, String productCode, String defaultVale)
+        public static String secLms_Manager_product_getName(ref secLms_Manager manager, String productCode, String defaultValue)
         {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getName(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getName(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getStartDate(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getStartDate(ref secLms_Manager manager, String productCode, String defaultVale)
+        public static String secLms_Manager_product_getStartDate(ref secLms_Manager manager, String productCode, String defaultValue)
         {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getStartDate(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getStartDate(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getEndDate(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getEndDate(ref secLms_Manager manager, String productCode, String defaultVale) {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getEndDate(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+        public static String secLms_Manager_product_getEndDate(ref secLms_Manager manager, String productCode, String defaultValue) {
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getEndDate(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getStartTime(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getStartTime(ref secLms_Manager manager, String productCode, String defaultVale)
+        public static String secLms_Manager_product_getStartTime(ref secLms_Manager manager, String productCode, String defaultValue)
         {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getStartTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getStartTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getEndTime(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getEndTime(ref secLms_Manager manager, String productCode, String defaultVale)
+        public static String secLms_Manager_product_getEndTime(ref secLms_Manager manager, String productCode, String defaultValue)
         {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getEndTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getEndTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getStartDateTime(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getStartDateTime(ref secLms_Manager manager, String productCode, String defaultVale)
+        public static String secLms_Manager_product_getStartDateTime(ref secLms_Manager manager, String productCode, String defaultValue)
         {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getStartDateTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getStartDateTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getEndDateTime(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getEndDateTime(ref secLms_Manager manager, String productCode, String defaultVale)
+        public static String secLms_Manager_product_getEndDateTime(ref secLms_Manager manager, String productCode, String defaultValue)
         {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getEndDateTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getEndDateTime(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getType(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getType(ref secLms_Manager manager, String productCode, String defaultVale)
+        public static String secLms_Manager_product_getType(ref secLms_Manager manager, String productCode, String defaultValue)
         {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getType(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getType(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr secLms_Manager_product_getCode(ref secLms_Manager manager, byte[] productCode, byte[] defaultValue);
-        public static String secLms_Manager_product_getCode(ref secLms_Manager manager, String productCode, String defaultVale) {
-            return Marshal.PtrToStringAnsi(secLms_Manager_product_getCode(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultVale)));
+        public static String secLms_Manager_product_getCode(ref secLms_Manager manager, String productCode, String defaultValue) {
+            return Marshal.PtrToStringAnsi(secLms_Manager_product_getCode(ref manager, Encoding.Default.GetBytes(productCode), Encoding.Default.GetBytes(defaultValue)));
         }
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
@@ -284,7 +284,7 @@ namespace com.sec.seltadex.lms.sdk.wrapper
         public static extern int secLms_Manager_getSiteInfo(ref secLms_Manager manager, [MarshalAs(UnmanagedType.LPStr)]String license, ref secLms_SiteInfo siteInfo);
 
         [DllImport("seclms.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int secLms_Manager_getActCount(ref secLms_Manager manager, [MarshalAs(UnmanagedType.LPStr)]String license, ref IntPtr amount, ref IntPtr reamaining);
+        public static extern int secLms_Manager_getActCount(ref secLms_Manager manager, [MarshalAs(UnmanagedType.LPStr)]String license, ref IntPtr amount, ref IntPtr remaining);
 
         [DllImport("seclms.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int secLms_SiteInfo_init(ref secLms_SiteInfo siteInfo);
@@ -293,7 +293,7 @@ namespace com.sec.seltadex.lms.sdk.wrapper
         public static extern int secLms_SiteInfo_clean(ref secLms_SiteInfo siteInfo);
 
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int secLms_SiteInfo_set(ref secLms_SiteInfo siteInfo, byte[] company, byte[] division, byte[] addr, byte[] tel, byte[] mail, byte[] remakrs);
+        public static extern int secLms_SiteInfo_set(ref secLms_SiteInfo siteInfo, byte[] company, byte[] division, byte[] addr, byte[] tel, byte[] mail, byte[] remarks);
         public static int secLms_SiteInfo_set(ref secLms_SiteInfo siteInfo, String company, String division, String addr, String tel, String mail, String remarks) {
             // Site info fields are encoded as UTF-8, while every other String overload in this
             // class uses Encoding.Default. A non-ASCII company name therefore reaches the library
