@@ -129,7 +129,7 @@ namespace DetectorCalibration.LicenseManager
 
         // secLms_Manager_package_getProductCount
         [DllImport("seclms.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        static extern int secLms_Manager_package_getProductCount(ref slmClientManager manager, IntPtr bufSize);
+        static extern int secLms_Manager_package_getProductCount(ref slmClientManager manager, IntPtr count);
 
         /// <summary>
         /// The native call writes the count through a pointer, so a one-element array is pinned to
@@ -137,18 +137,18 @@ namespace DetectorCalibration.LicenseManager
         /// </summary>
         public static unsafe int secLms_Manager_package_getProductCount(ref slmClientManager manager)
         {
-            int[] temp = new int[1];
+            int[] count = new int[1];
 
             // Pinning keeps the garbage collector from moving the array while native code writes
             // into it.
-            fixed (int* pTemp = &temp[0])
+            fixed (int* pCount = &count[0])
             {
                 // The native return code is discarded, so a failed call yields 0, the array's
                 // initial value.
-                secLms_Manager_package_getProductCount(ref manager, new IntPtr(pTemp));
+                secLms_Manager_package_getProductCount(ref manager, new IntPtr(pCount));
             }
 
-            return temp[0];
+            return count[0];
         }
 
         // secLms_Manager_package_getProductCode
